@@ -1,6 +1,4 @@
 using System.IO;
-using System.Linq;
-using System.Windows.Forms;
 using _02_BLL;
 using Xunit;
 
@@ -30,31 +28,15 @@ namespace _02_BLL.Tests
             }
         }
 
-        /// <summary>Answers the folder dialog that FolderSelection opens by pressing the named button.</summary>
-        private static bool Answer(string button, ref string path)
-        {
-            Timer timer = new Timer { Interval = 300 };
-            timer.Tick += (s, e) =>
-            {
-                Form dialog = Application.OpenForms.Cast<Form>().LastOrDefault();
-                Button pressed = dialog?.Controls.OfType<Button>().FirstOrDefault(b => b.Text == button);
-                if (pressed != null)
-                {
-                    timer.Stop();
-                    pressed.PerformClick();
-                }
-            };
-            timer.Start();
-            return new Directory_Deal().FolderSelection(ref path);
-        }
-
         [Fact]
         public void FolderSelectionFollowsTheAnswer()
         {
             string path = "unchanged";
-            Assert.False(Answer("Cancel", ref path));
+            new ModalAnswer("Cancel");
+            Assert.False(new Directory_Deal().FolderSelection(ref path));
             Assert.Equal("unchanged", path);
-            Assert.True(Answer("OK", ref path));
+            new ModalAnswer("OK");
+            Assert.True(new Directory_Deal().FolderSelection(ref path));
             Assert.NotEqual("unchanged", path);
         }
     }

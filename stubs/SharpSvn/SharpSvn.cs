@@ -301,7 +301,7 @@ namespace SharpSvn
         {
             List<string> arguments = new List<string>(command) { "--non-interactive", "--no-auth-cache" };
             if (args != null && args.Depth != SvnDepth.Unknown)
-                arguments.AddRange(new[] { "--depth", args.Depth.ToString().ToLowerInvariant() });
+                arguments.AddRange(new[] { "--depth", new[] { "empty", "files", "immediates", "infinity" }[(int)args.Depth] });
             if (args != null && args.Revision != null)
                 arguments.AddRange(new[] { "-r", args.Revision.Text });
             if (args is SvnClientArgsWithCommit commit)

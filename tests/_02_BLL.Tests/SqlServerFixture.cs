@@ -18,10 +18,7 @@ namespace _02_BLL.Tests
 
         public SqlServerFixture()
         {
-            TcpListener probe = new TcpListener(IPAddress.Loopback, 0);
-            probe.Start();
-            int port = ((IPEndPoint)probe.LocalEndpoint).Port;
-            probe.Stop();
+            int port = FreePort();
             Address = "127.0.0.1," + port;
 
             string bin = AppDomain.CurrentDomain.BaseDirectory;
@@ -30,6 +27,20 @@ namespace _02_BLL.Tests
                 WorkingDirectory = bin,
                 UseShellExecute = false
             });
+            WaitUntilListening(port);
+        }
+
+        public static int FreePort()
+        {
+            TcpListener probe = new TcpListener(IPAddress.Loopback, 0);
+            probe.Start();
+            int port = ((IPEndPoint)probe.LocalEndpoint).Port;
+            probe.Stop();
+            return port;
+        }
+
+        public static void WaitUntilListening(int port)
+        {
             for (int i = 0; i < 100; i++)
             {
                 try
@@ -42,7 +53,7 @@ namespace _02_BLL.Tests
                     Thread.Sleep(100);
                 }
             }
-            throw new TimeoutException("SQL Server stand-in did not start");
+            throw new TimeoutException("nothing listens on port " + port);
         }
 
         public void Dispose()

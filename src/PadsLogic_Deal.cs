@@ -74,8 +74,9 @@ namespace _02_BLL
         public void GetPowerLogicProcesses()
         {
             // Matches the process name exactly and case-sensitively, so "PowerLogic" would not be
-            // counted. Each match adds one entry to SCHPath and one to SCHnub. SCHnub is never
-            // reset here, so repeated calls keep adding to the count.
+            // counted. Each match adds one entry to SCHPath and one to SCHnub; SCHnub starts from 0
+            // on every call.
+            sModel_SCHData.SCHnub = 0;
             Process[] processes = Process.GetProcesses(".");
             for (int i = 0; i < processes.Length; i++)
             {

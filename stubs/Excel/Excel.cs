@@ -21,8 +21,7 @@ namespace Microsoft.Office.Interop.Excel
     public enum XlSaveAsAccessMode
     {
         xlNoChange = 1,
-        xlShared = 2,
-        xlExclusive = 3
+        xlShared = 2
     }
 
     /// <summary>Holds Application.Application: C# lets no class declare a member of its own name.</summary>

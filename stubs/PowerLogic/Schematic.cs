@@ -82,8 +82,6 @@ namespace PowerLogicStandIn
 
         public string FullName { get; }
 
-        public string Name { get { return FullName.Split('\\', '/').Last(); } }
-
         public object ActiveView { get { return Dispatch.As("View", View); } }
 
         public object ActiveSheet { get { return Dispatch.As("Sheet", new SchematicSheet(this)); } }
@@ -119,8 +117,6 @@ namespace PowerLogicStandIn
             this.document = document;
         }
 
-        public string Name { get; set; } = "Sheet1";
-
         public object AddComponent(string partTypeName, string refDes, double PositionX, double PositionY, double DeltaX, double DeltaY, object unit)
         {
             return Dispatch.As("Component", document.Place(partTypeName, refDes, PositionX, PositionY));
@@ -131,8 +127,6 @@ namespace PowerLogicStandIn
     {
         /// <summary>The last extents set: top-left X, Y, bottom-right X, Y.</summary>
         public double[] Extents { get; private set; }
-
-        public string Name { get { return "View1"; } }
 
         public void SetExtents(double TopLeftX, double TopLeftY, double BottomRightX, double BottomRightY, object unit)
         {

@@ -30,8 +30,7 @@ namespace SharpSvn
     {
         None = 0,
         File = 1,
-        Directory = 2,
-        Unknown = 3
+        Directory = 2
     }
 
     public enum SvnAccept
@@ -145,7 +144,6 @@ namespace SharpSvn
     public class SvnInfoEventArgs : EventArgs
     {
         public string Path { get; internal set; }
-        public Uri Uri { get; internal set; }
         public SvnNodeKind NodeKind { get; internal set; }
         public string LastChangeAuthor { get; internal set; }
         public DateTime LastChangeTime { get; internal set; }
@@ -155,14 +153,11 @@ namespace SharpSvn
     public class SvnLogEventArgs : EventArgs
     {
         public long Revision { get; internal set; }
-        public string Author { get; internal set; }
-        public DateTime Time { get; internal set; }
         public string LogMessage { get; internal set; }
     }
 
     public class SvnUpdateResult
     {
-        public long Revision { get; internal set; }
     }
 
     public class SvnClient : IDisposable
@@ -178,10 +173,9 @@ namespace SharpSvn
                 info.Add(new SvnInfoEventArgs
                 {
                     Path = entry.Attribute("path").Value.Replace('/', '\\'),
-                    Uri = new Uri(entry.Element("url").Value),
                     NodeKind = entry.Attribute("kind").Value == "dir" ? SvnNodeKind.Directory : SvnNodeKind.File,
                     LastChangeAuthor = (string)commit.Element("author"),
-                    LastChangeTime = Time(commit),
+                    LastChangeTime = DateTime.Parse((string)commit.Element("date"), CultureInfo.InvariantCulture, DateTimeStyles.RoundtripKind),
                     LastChangeRevision = (long)commit.Attribute("revision")
                 });
             }
@@ -196,8 +190,6 @@ namespace SharpSvn
                 logItems.Add(new SvnLogEventArgs
                 {
                     Revision = (long)entry.Attribute("revision"),
-                    Author = (string)entry.Element("author"),
-                    Time = Time(entry),
                     LogMessage = (string)entry.Element("msg")
                 });
             }
@@ -229,13 +221,15 @@ namespace SharpSvn
 
         public bool CheckOut(SvnUriTarget url, string path, SvnCheckOutArgs args, out SvnUpdateResult result)
         {
-            result = Updated(Run(args, "checkout", url.TargetName, LocalPath(path)));
+            Run(args, "checkout", url.TargetName, LocalPath(path));
+            result = new SvnUpdateResult();
             return true;
         }
 
         public bool Update(string path, SvnUpdateArgs args, out SvnUpdateResult result)
         {
-            result = Updated(Run(args, "update", LocalPath(path)));
+            Run(args, "update", LocalPath(path));
+            result = new SvnUpdateResult();
             return true;
         }
 
@@ -283,17 +277,6 @@ namespace SharpSvn
         internal static string LocalPath(string path)
         {
             return path.Replace('\\', '/');
-        }
-
-        private static DateTime Time(XElement element)
-        {
-            return DateTime.Parse((string)element.Element("date"), CultureInfo.InvariantCulture, DateTimeStyles.RoundtripKind);
-        }
-
-        private static SvnUpdateResult Updated(string output)
-        {
-            Match revision = Regex.Match(output, @"revision (\d+)\.\s*$");
-            return new SvnUpdateResult { Revision = revision.Success ? long.Parse(revision.Groups[1].Value) : -1 };
         }
 
         /// <summary>Runs svn with the options args carries, then the command's own arguments; returns what it prints.</summary>

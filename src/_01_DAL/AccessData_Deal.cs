@@ -30,11 +30,8 @@ namespace _01_DAL
         /// </summary>
         public DataTable AccessConnectionTable(OleDbConnection DatabaseCnt, string TableName, ref DataTable dt, string sort)
         {
-            string sql = "select * from " + TableName;
-            if (!string.IsNullOrEmpty(sort))
-                sql += " order by " + sort;
             dt = new DataTable(TableName);
-            using (OleDbDataAdapter adapter = new OleDbDataAdapter(sql, DatabaseCnt))
+            using (OleDbDataAdapter adapter = new OleDbDataAdapter(SQLData_Deal.SelectAll(TableName, sort), DatabaseCnt))
             {
                 adapter.Fill(dt);
             }

@@ -32,15 +32,22 @@ namespace _01_DAL
         /// </summary>
         public DataTable UpdataTable(SqlConnection DatabaseCnt, string TableName, DataSet ds, DataTable dt, string sort)
         {
-            string sql = "select * from " + TableName;
-            if (!string.IsNullOrEmpty(sort))
-                sql += " order by " + sort;
             dt = new DataTable(TableName);
-            using (SqlDataAdapter adapter = new SqlDataAdapter(sql, DatabaseCnt))
+            using (SqlDataAdapter adapter = new SqlDataAdapter(SelectAll(TableName, sort), DatabaseCnt))
             {
                 adapter.Fill(dt);
             }
             return dt;
+        }
+
+        /// <summary>
+        /// 整表查询语句，sort 不为空时按其排序（ACCESS 同用）
+        /// </summary>
+        internal static string SelectAll(string TableName, string sort)
+        {
+            if (string.IsNullOrEmpty(sort))
+                return "select * from " + TableName;
+            return "select * from " + TableName + " order by " + sort;
         }
 
         /// <summary>

@@ -80,7 +80,11 @@ namespace _02_BLL
             Process[] processes = Process.GetProcesses(".");
             for (int i = 0; i < processes.Length; i++)
             {
-                if (processes[i].ProcessName == "powerlogic")
+                // A process that has ended before its name is read is passed over.
+                string name;
+                try { name = processes[i].ProcessName; }
+                catch (InvalidOperationException) { continue; }
+                if (name == "powerlogic")
                 {
                     sModel_SCHData.SCHPath.Add(processes[i].MainWindowTitle);
 

@@ -74,6 +74,8 @@ namespace _02_BLL
             {
                 foreach (DirectoryInfo subdir in dirs)
                 {
+                    if (subdir.Name == exceptFolder)
+                        continue;
                     string temppath = Path.Combine(destDirName, subdir.Name);
                     DirectoryCopy(subdir.FullName, temppath, copySubDirs, "");
                 }

@@ -15,11 +15,14 @@ namespace _02_BLL.Tests
                 Directory.CreateDirectory(Path.Combine(source, "sub", "deep"));
                 File.WriteAllText(Path.Combine(source, "a.txt"), "a");
                 File.WriteAllText(Path.Combine(source, "sub", "deep", "b.txt"), "b");
+                Directory.CreateDirectory(Path.Combine(source, "skip"));
+                File.WriteAllText(Path.Combine(source, "skip", "s.txt"), "s");
                 string target = Path.Combine(folder.Path, "dst");
 
-                new Directory_Deal().DirectoryCopy(source, target, true, "");
+                new Directory_Deal().DirectoryCopy(source, target, true, "skip");
                 Assert.Equal("a", File.ReadAllText(Path.Combine(target, "a.txt")));
                 Assert.Equal("b", File.ReadAllText(Path.Combine(target, "sub", "deep", "b.txt")));
+                Assert.False(Directory.Exists(Path.Combine(target, "skip")));
 
                 string flat = Path.Combine(folder.Path, "flat");
                 new Directory_Deal().DirectoryCopy(source, flat, false, "");

@@ -135,8 +135,8 @@ namespace _02_BLL
 
             DataTable NotesTable = new DataTable();
             NotesTable = dt;
-            NotesTable.DefaultView.RowFilter = SQL;
-            NotesTable = NotesTable.DefaultView.ToTable();
+            // 另建视图筛选，调用方表的 DefaultView 不受影响
+            NotesTable = new DataView(NotesTable, SQL, NotesTable.DefaultView.Sort, DataViewRowState.CurrentRows).ToTable();
             try
             {
                 for (int i = 0; i <= NotesTable.Columns.Count - 1; i++)
@@ -154,8 +154,7 @@ namespace _02_BLL
         public void IndexTabel(DataTable source, ref DataTable dst, string SQL)
         {
 
-            source.DefaultView.RowFilter = SQL;
-            dst = source.DefaultView.ToTable();
+            dst = new DataView(source, SQL, source.DefaultView.Sort, DataViewRowState.CurrentRows).ToTable();
         }
 
     }

@@ -298,9 +298,8 @@ namespace _02_BLL
             DataTable NotesTable = new DataTable();
             NotesTable = Dt;
             string SQL = Item1Name + "='" + (Item1 ?? "").Replace("'", "''") + "' and " + Item2Name + "='" + (Item2 ?? "").Replace("'", "''") + "'";
-            NotesTable.DefaultView.RowFilter = SQL;
             DataTable NotesTable2 = new DataTable();
-            NotesTable2 = NotesTable.DefaultView.ToTable();
+            NotesTable2 = new DataView(NotesTable, SQL, "", DataViewRowState.CurrentRows).ToTable();
             try
             {
                 if (NotesTable2.Rows.Count < 1)

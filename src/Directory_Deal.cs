@@ -52,6 +52,8 @@ namespace _02_BLL
                 }
                 catch
                 {
+                    MessageBox.Show("无法建立文件夹" + destDirName, "错误提示", MessageBoxButtons.OK, MessageBoxIcon.Exclamation);
+                    return;
                 }
             }
             // Get the files in the directory and copy them to the new location.

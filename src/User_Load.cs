@@ -4,6 +4,7 @@ using System.IO;                 //Only For Window Forms Version
 using System.Management;
 using System.Windows.Forms;
 using System.Data;
+using System.Data.SqlClient;
 
 using _00_Model;
 using _01_DAL;
@@ -45,19 +46,15 @@ namespace _02_BLL
             {
 
                 gModel_UserData.UserTableName = "ApplicationUserForm";
-                gModel_UserData.UserDataTableDetail = dModel_SQLDatabase.UpdataTable(sModel_UserDataBase.SQLDataBase_cnt, gModel_UserData.UserTableName, gModel_UserData.UserDataTableSet, gModel_UserData.UserDataTableDetail, "职位 ASC");
+                // 工号及密码由数据库比对，只取回该用户的行
+                gModel_UserData.UserDataTableDetail = dModel_SQLDatabase.UpdataTable(sModel_UserDataBase.SQLDataBase_cnt, gModel_UserData.UserTableName, "工号=@UserID and 密码=@UserPsw", "职位 ASC",
+                    new SqlParameter("@UserID", UserNameID ?? ""), new SqlParameter("@UserPsw", PassWord ?? ""));
 
                 gModel_UserData.UserID = UserNameID;
                 gModel_UserData.UserPsw = PassWord;
 
-                DataTable dt = new DataTable();
-                dt = gModel_UserData.UserDataTableDetail;
-
-                string mySQL1 = "工号='" + (UserNameID ?? "").Replace("'", "''") + "' and 密码='" + (PassWord ?? "").Replace("'", "''") + "'";
-
-                dt.DefaultView.RowFilter = mySQL1;
                 DataTable dtable = new DataTable();
-                dtable = dt.DefaultView.ToTable();
+                dtable = gModel_UserData.UserDataTableDetail;
 
                 try
                 {

@@ -144,10 +144,10 @@ namespace _02_BLL
                 if (nodeIndex == 3)
                 {
                     gFormConfigure.SVNExportPath = node["SVNExportPath"].InnerText.Trim();
-                    // If the stored export folder does not exist on this machine, the fixed temp
-                    // path is used instead. SaveRecord then persists that replacement.
+                    // If the stored export folder does not exist on this machine, the folder "temp"
+                    // in this user's temp path is used instead. SaveRecord then persists that replacement.
                     if (!Directory.Exists(gFormConfigure.SVNExportPath))
-                        gFormConfigure.SVNExportPath = "C:\\Users\\ADMINI~1\\AppData\\Local\\Temp\\temp";
+                        gFormConfigure.SVNExportPath = Path.GetTempPath() + "temp";
                     gFormConfigure.SVNUserName = node["userName"].InnerText.Trim();
                     gFormConfigure.SVNUserPsw = node["userPwd"].InnerText.Trim();
                     gFormConfigure.SVNUserConnectString = node["userConnectString"].InnerText.Trim();
@@ -241,34 +241,25 @@ namespace _02_BLL
             // An empty group adds nothing, because the loop does not run when Count is 0.
             for (int i = 0; i <= VersionList.Count()-1; i++)
             {
-                // Each child is turned into text and cut at the first '>' and then at the next
-                // '<', so "<v1>abc</v1>" yields "abc". A child with no '>' (a bare text node)
-                // throws IndexOutOfRange on tagParts[1], and a self-closing child "<v1 />" yields
-                // an empty string.
-                var tagParts = VersionList[i].ToString().Split('>');
-                var textParts = tagParts[1].Split('<');
-                Version.Add(textParts[0]);
+                // Each child element gives its text as stored, so "<v1>a&amp;b</v1>" yields "a&b".
+                // A child that is not an element (a bare text node) throws InvalidCast, and a
+                // self-closing child "<v1 />" yields an empty string.
+                Version.Add(((XElement)VersionList[i]).Value);
             }
             List<XNode> VersionInfoList = VersioninfoValue.Nodes().ToList();
             for (int i = 0; i <= VersionInfoList.Count() - 1; i++)
             {
-                var tagParts = VersionInfoList[i].ToString().Split('>');
-                var textParts = tagParts[1].Split('<');
-                VersionInfo.Add(textParts[0]);
+                VersionInfo.Add(((XElement)VersionInfoList[i]).Value);
             }
             List<XNode> DatatimeList = DatatimeValue.Nodes().ToList();
             for (int i = 0; i <= DatatimeList.Count() - 1; i++)
             {
-                var tagParts = DatatimeList[i].ToString().Split('>');
-                var textParts = tagParts[1].Split('<');
-                Datatime.Add(textParts[0]);
+                Datatime.Add(((XElement)DatatimeList[i]).Value);
             }
             List<XNode> AuthorList = AuthorValue.Nodes().ToList();
             for (int i = 0; i <= AuthorList.Count() - 1; i++)
             {
-                var tagParts = AuthorList[i].ToString().Split('>');
-                var textParts = tagParts[1].Split('<');
-                Author.Add(textParts[0]);
+                Author.Add(((XElement)AuthorList[i]).Value);
             }
         }
         /// <summary>

@@ -41,6 +41,23 @@ namespace _01_DAL
         }
 
         /// <summary>
+        /// 按条件读取表，条件中的值以参数传入，sort 不为空时按其排序
+        /// </summary>
+        public DataTable UpdataTable(SqlConnection DatabaseCnt, string TableName, string where, string sort, params SqlParameter[] values)
+        {
+            DataTable dt = new DataTable(TableName);
+            string sql = "select * from " + TableName + " where " + where;
+            if (!string.IsNullOrEmpty(sort))
+                sql += " order by " + sort;
+            using (SqlDataAdapter adapter = new SqlDataAdapter(sql, DatabaseCnt))
+            {
+                adapter.SelectCommand.Parameters.AddRange(values);
+                adapter.Fill(dt);
+            }
+            return dt;
+        }
+
+        /// <summary>
         /// 整表查询语句，sort 不为空时按其排序（ACCESS 同用）
         /// </summary>
         internal static string SelectAll(string TableName, string sort)

@@ -1,8 +1,9 @@
 // Stand-in for SQL Server: a small TDS server on 127.0.0.1 that hands each statement to SQLite
 // (Mono.Data.Sqlite), one SQLite file per database in the data folder, named by the login's
-// Initial Catalog. It speaks only what System.Data.SqlClient needs for plain SQL batches:
-// PRELOGIN (no encryption), LOGIN7 (any user and password), SQL batches answered with NVARCHAR
-// columns, rows and DONE, or an ERROR token when SQLite refuses the statement.
+// Initial Catalog. It speaks only what System.Data.SqlClient needs here:
+// PRELOGIN (no encryption), LOGIN7 (any user and password), SQL batches and sp_executesql calls with
+// text parameters, answered with NVARCHAR columns, rows and DONE, or an ERROR token when SQLite refuses
+// the statement.
 //
 // Usage: mono SqlServerStandIn.exe PORT DATAFOLDER [SCHEMA.sql ...]
 // Each schema file creates the database named by its file name, when that database is new.
@@ -20,7 +21,7 @@ namespace SqlServerStandIn
 {
     public static class Program
     {
-        private const byte PacketPrelogin = 0x12, PacketLogin = 0x10, PacketBatch = 0x01, PacketReply = 0x04;
+        private const byte PacketPrelogin = 0x12, PacketLogin = 0x10, PacketBatch = 0x01, PacketRpc = 0x03, PacketReply = 0x04;
         private static string dataFolder;
 
         public static void Main(string[] args)
@@ -84,11 +85,17 @@ namespace SqlServerStandIn
                                 return;
                             }
                             database = Open(DatabaseFile(name));
+                            reply.CollationChange();
                             reply.LoginAck();
                             reply.Done(0, 0);
                         }
                         else if (type == PacketBatch)
-                            Execute(database, BatchText(message), reply);
+                            Execute(database, BatchText(message), reply, new Dictionary<string, string>());
+                        else if (type == PacketRpc)
+                        {
+                            Dictionary<string, string> parameters = RpcParameters(message, out string sql);
+                            Execute(database, sql, reply, parameters);
+                        }
                         else
                             return;
                         Send(stream, reply.ToArray());
@@ -104,33 +111,37 @@ namespace SqlServerStandIn
             }
         }
 
-        /// <summary>Runs one batch: a query gives its columns and rows, any statement a DONE with its row count.</summary>
-        private static void Execute(SqliteConnection database, string sql, TokenWriter reply)
+        /// <summary>Runs one statement: a query gives its columns and rows, any statement a DONE with its row count.</summary>
+        private static void Execute(SqliteConnection database, string sql, TokenWriter reply, Dictionary<string, string> parameters)
         {
             try
             {
                 using (SqliteCommand command = new SqliteCommand(sql, database))
-                using (SqliteDataReader reader = command.ExecuteReader())
                 {
-                    if (reader.FieldCount == 0)
+                    foreach (KeyValuePair<string, string> parameter in parameters)
+                        command.Parameters.AddWithValue(parameter.Key, parameter.Value);
+                    using (SqliteDataReader reader = command.ExecuteReader())
                     {
-                        reply.Done(0x0010, Math.Max(reader.RecordsAffected, 0));
-                        return;
+                        if (reader.FieldCount == 0)
+                        {
+                            reply.Done(0x0010, Math.Max(reader.RecordsAffected, 0));
+                            return;
+                        }
+                        string[] names = new string[reader.FieldCount];
+                        for (int i = 0; i < names.Length; i++)
+                            names[i] = reader.GetName(i);
+                        reply.ColumnMetadata(names);
+                        int rows = 0;
+                        while (reader.Read())
+                        {
+                            string[] values = new string[names.Length];
+                            for (int i = 0; i < values.Length; i++)
+                                values[i] = reader.IsDBNull(i) ? null : Convert.ToString(reader.GetValue(i), CultureInfo.InvariantCulture);
+                            reply.Row(values);
+                            rows++;
+                        }
+                        reply.Done(0x0010, rows);
                     }
-                    string[] names = new string[reader.FieldCount];
-                    for (int i = 0; i < names.Length; i++)
-                        names[i] = reader.GetName(i);
-                    reply.ColumnMetadata(names);
-                    int rows = 0;
-                    while (reader.Read())
-                    {
-                        string[] values = new string[names.Length];
-                        for (int i = 0; i < values.Length; i++)
-                            values[i] = reader.IsDBNull(i) ? null : Convert.ToString(reader.GetValue(i), CultureInfo.InvariantCulture);
-                        reply.Row(values);
-                        rows++;
-                    }
-                    reply.Done(0x0010, rows);
                 }
             }
             catch (SqliteException e)
@@ -201,6 +212,51 @@ namespace SqlServerStandIn
             int headers = BitConverter.ToInt32(batch, 0);
             return Encoding.Unicode.GetString(batch, headers, batch.Length - headers);
         }
+
+        /// <summary>
+        /// An sp_executesql call: after ALL_HEADERS, the procedure (by id or name) and option flags, then the
+        /// parameters, each a name, status flags, type and value. The first is the statement, the second its
+        /// parameter declarations, the rest the values by name. Values are NVARCHAR, as SqlClient sends text.
+        /// </summary>
+        private static Dictionary<string, string> RpcParameters(byte[] rpc, out string sql)
+        {
+            int at = BitConverter.ToInt32(rpc, 0);
+            ushort procedure = BitConverter.ToUInt16(rpc, at);
+            at += (procedure == 0xFFFF ? 4 : 2 + 2 * procedure) + 2;
+            List<KeyValuePair<string, string>> values = new List<KeyValuePair<string, string>>();
+            while (at < rpc.Length)
+            {
+                string name = Encoding.Unicode.GetString(rpc, at + 1, rpc[at] * 2);
+                at += 1 + rpc[at] * 2 + 1;
+                if (rpc[at] != 0xE7)
+                    throw new IOException("Only NVARCHAR parameters are understood, not type 0x" + rpc[at].ToString("X2"));
+                bool partlyLength = BitConverter.ToUInt16(rpc, at + 1) == 0xFFFF;
+                at += 1 + 2 + 5;
+                MemoryStream text = new MemoryStream();
+                bool isNull;
+                if (partlyLength)
+                {
+                    isNull = BitConverter.ToUInt64(rpc, at) == ulong.MaxValue;
+                    at += 8;
+                    for (int chunk; !isNull && (chunk = BitConverter.ToInt32(rpc, at)) > 0; at += chunk)
+                        text.Write(rpc, at += 4, chunk);
+                    at += isNull ? 0 : 4;
+                }
+                else
+                {
+                    ushort length = BitConverter.ToUInt16(rpc, at);
+                    isNull = length == 0xFFFF;
+                    text.Write(rpc, at + 2, isNull ? 0 : length);
+                    at += 2 + (isNull ? 0 : length);
+                }
+                values.Add(new KeyValuePair<string, string>(name, isNull ? null : Encoding.Unicode.GetString(text.ToArray())));
+            }
+            sql = values[0].Value;
+            Dictionary<string, string> parameters = new Dictionary<string, string>();
+            for (int i = 2; i < values.Count; i++)
+                parameters[values[i].Key] = values[i].Value;
+            return parameters;
+        }
     }
 
     /// <summary>Builds a reply's token stream.</summary>
@@ -224,6 +280,12 @@ namespace SqlServerStandIn
         public void PreloginReply()
         {
             writer.Write(new byte[] { 0x00, 0, 11, 0, 6, 0x01, 0, 17, 0, 1, 0xFF, 16, 0, 0, 0, 0, 0, 0x02 });
+        }
+
+        /// <summary>ENVCHANGE of the collation, which SqlClient writes with each text parameter.</summary>
+        public void CollationChange()
+        {
+            writer.Write(new byte[] { 0xE3, 8, 0, 7, 5, 0x09, 0x04, 0xD0, 0x00, 0x34, 0 });
         }
 
         /// <summary>LOGINACK for TDS 7.4.</summary>

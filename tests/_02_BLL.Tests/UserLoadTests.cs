@@ -1,3 +1,4 @@
+using System.Linq;
 using _02_BLL;
 using Xunit;
 
@@ -22,11 +23,14 @@ namespace _02_BLL.Tests
             System.Data.DataTable table = new System.Data.DataTable();
             deal.gDBOpenAndRTable(ref parameter, "ApplicationUserForm", ref table, "", false);
             deal.SQLServe_Add(parameter.SQLDataBase_cnt, "工号, 密码, 用户名, 职位) values ('u7', 'o''k', '赵六', '工程师')", "ApplicationUserForm", false);
+            deal.SQLServe_Add(parameter.SQLDataBase_cnt, "工号, 密码, 用户名, 职位) values ('u8', 'p8', '钱七', '经理')", "ApplicationUserForm", false);
             deal.CloseDB(ref parameter);
 
             User_Load login = new User_Load();
             Assert.True(login.UserCheck("u7", "o'k", server.Address));
             Assert.Equal("赵六", login.gModel_UserData.UserName);
+            // The server compares id and password; no other user's row reaches the client.
+            Assert.Equal(new object[] { "u7" }, login.gModel_UserData.UserDataTableDetail.Rows.Cast<System.Data.DataRow>().Select(r => r["工号"]));
 
             ModalAnswer refused = new ModalAnswer("OK");
             Assert.False(new User_Load().UserCheck("u7", "wrong", server.Address));

@@ -39,6 +39,9 @@ namespace _02_BLL
             ([In, MarshalAs(UnmanagedType.LPWStr)] string lpszFile,
              int nIconIndex, ref IntPtr phiconLarge, ref IntPtr phiconSmall, uint nIcons);
 
+        [DllImport("user32.dll")]
+        private static extern bool DestroyIcon(IntPtr hIcon);
+
         private Icon GlargeIcon;
         private Icon GsmallIcon;
         /*
@@ -118,6 +121,7 @@ namespace _02_BLL
             {
                 try
                 {                  
+                    gSVNLoad(client);
                     client.GetInfo(target, info, out Collection<SvnInfoEventArgs> SaveInfo);
 
                     foreach (SvnInfoEventArgs item in SaveInfo)
@@ -152,14 +156,16 @@ namespace _02_BLL
                                 }
                                 else
                                 {
-                                    img.Images.Add(GsmallIcon);
-                                    LitemInfo.ImageIndex = img.Images.Count - 1;
+                                    if (!img.Images.ContainsKey(imglastname))
+                                        img.Images.Add(imglastname, GsmallIcon);//每種檔案類型只加一次
+                                    LitemInfo.ImageIndex = img.Images.IndexOfKey(imglastname);
                                 }
                             }
                             catch
                             {
                                 LitemInfo.ImageIndex = 1;
                             }
+                            ReleaseIcons();
                             lvProps.Items.Add(LitemInfo);
                         }
                         nCount++;
@@ -211,6 +217,7 @@ namespace _02_BLL
             {
                 try
                 {
+                    gSVNLoad(client);
                     client.GetInfo(target, info, out Collection<SvnInfoEventArgs> SaveInfo);
 
                     nCount = 0;
@@ -245,14 +252,16 @@ namespace _02_BLL
                                 }
                                 else
                                 {
-                                    LstimgList.Images.Add(GsmallIcon);
-                                    LitemInfo.ImageIndex = LstimgList.Images.Count - 1;
+                                    if (!LstimgList.Images.ContainsKey(imglastname))
+                                        LstimgList.Images.Add(imglastname, GsmallIcon);
+                                    LitemInfo.ImageIndex = LstimgList.Images.IndexOfKey(imglastname);
                                 }
                             }
                             catch
                             {
                                 LitemInfo.ImageIndex = 1;
                             }
+                            ReleaseIcons();
                             lvProps.Items.Add(LitemInfo);
                         }
 
@@ -333,20 +342,10 @@ namespace _02_BLL
             SvnTarget FullFilename = SvnTarget.FromString(FileFullPathName);
             SvnExportArgs ea = new SvnExportArgs();
             ea.Depth = SvnDepth.Infinity;
-            ea.Revision = 284;
-
-            SvnCopyArgs cpa = new SvnCopyArgs();
-            cpa.Revision = 284;
-
-            SvnUpdateResult ud;
-
-            SvnUpdateArgs ud2 = new SvnUpdateArgs();
-            ud2.Revision = 284;
 
             using (SvnClient client = new SvnClient())//建立客户端
             {
                 gSVNLoad(client);
-                client.Update(@"D:\共享测试\Test1\Test\新建文本文档.txt", ud2, out ud);
 
                 string SaveDir = SavePath;
                 string SaveFile = SaveDir + "\\" + FileName;
@@ -359,7 +358,6 @@ namespace _02_BLL
                 if (!Directory.Exists(SaveDir))
                     Directory.CreateDirectory(SaveDir);
 
-                client.Copy(FullFilename, SaveFile, cpa);
                 client.Export(FullFilename, SaveFile, ea);
             }
         }
@@ -468,8 +466,11 @@ namespace _02_BLL
                     Directory.CreateDirectory(tempDir);
                 else
                 {
-                    Directory.Delete(tempDir, true);
-                    Directory.CreateDirectory(tempDir);
+                    try
+                    {
+                        File.Delete(temPath);//只換掉同名檔，資料夾內其他檔案保留
+                    }
+                    catch { }//開啟中的檔案會出錯，把錯誤繞過。
                 }
 
                 client.Export(FullFilename, temPath);
@@ -591,6 +592,7 @@ namespace _02_BLL
             ra.Depth = SvnDepth.Infinity;
             using (SvnClient client = new SvnClient())
             {
+                gSVNLoad(client);
                 var success = client.Revert(fileNamesWithPath, ra);
                 if (success && revision > -1)
                 {
@@ -619,9 +621,20 @@ namespace _02_BLL
             };
             client.Authentication.SslServerTrustHandlers += delegate (object ssender, SvnSslServerTrustEventArgs se)
             {
-                se.AcceptedFailures = se.Failures;
-                se.Save = true;//保存對伺服器證書的信任
+                se.AcceptedFailures = SvnCertificateTrustFailures.None;//不接受有問題的伺服器證書
+                se.Save = false;
             };
+        }
+
+        /*
+         * 釋放ExtractIconExW取得的圖示句柄，ImageList已存有其複本
+        */
+        private void ReleaseIcons()
+        {
+            if (GlargeIcon != null)
+                DestroyIcon(GlargeIcon.Handle);
+            if (GsmallIcon != null)
+                DestroyIcon(GsmallIcon.Handle);
         }
 
         public static void GetExtsIconAndDescription(string ext, out Icon largeIcon, out Icon smallIcon, out string description)
@@ -644,9 +657,8 @@ namespace _02_BLL
                     {
                         description = fileType1.GetValue(null) as string;
                         var _defaultIcon = fileType1.OpenSubKey("DefaultIcon");
-                        if (_defaultIcon != null)
+                        if (_defaultIcon != null && _defaultIcon.GetValue(null) is string iconString)
                         {
-                            var iconString = _defaultIcon.GetValue(null) as string;
                             var iconStrings = iconString.Split(',');
                             int iconInt = 0;
                             if (iconStrings.Length > 1)

@@ -5,7 +5,7 @@ using System.IO;
 namespace _02_BLL.Tests
 {
     /// <summary>
-    /// A repository served by svnserve on 127.0.0.1: anonymous read, write for alice. r1 holds bin/, docs/sub/a.txt
+    /// A repository served by svnserve on 127.0.0.1: no anonymous access, read and write for alice. r1 holds bin/, docs/sub/a.txt
     /// ("one"), docs/sub/b.txt, zeta/ and readme.txt; r2 changes a.txt to "two".
     /// </summary>
     public sealed class SvnServerFixture : IDisposable
@@ -20,7 +20,7 @@ namespace _02_BLL.Tests
         {
             Directory.CreateDirectory(Root);
             Run("svnadmin", "create", Path.Combine(Root, "repo"));
-            File.WriteAllText(Path.Combine(Root, "repo", "conf", "svnserve.conf"), "[general]\nanon-access = read\nauth-access = write\npassword-db = passwd\n");
+            File.WriteAllText(Path.Combine(Root, "repo", "conf", "svnserve.conf"), "[general]\nanon-access = none\nauth-access = write\npassword-db = passwd\n");
             File.WriteAllText(Path.Combine(Root, "repo", "conf", "passwd"), "[users]\nalice = secret\n");
 
             int port = SqlServerFixture.FreePort();

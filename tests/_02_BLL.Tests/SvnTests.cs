@@ -4,6 +4,7 @@ using System.Collections.ObjectModel;
 using System.IO;
 using System.Linq;
 using System.Windows.Forms;
+using Microsoft.Win32;
 using SharpSvn;
 using Xunit;
 
@@ -64,6 +65,23 @@ namespace _02_BLL.Tests
             repo.Deal().gSVNFileLog(ref log, new Uri(repo.Url + "/docs/sub/a.txt"));
             Assert.Equal(new[] { "second", "init" }, log.Select(e => e.LogMessage));
             Assert.Equal(new long[] { 2, 1 }, log.Select(e => e.Revision));
+
+            // A file type whose icon key holds no default value is still listed.
+            using (RegistryKey type = Registry.ClassesRoot.CreateSubKey(".zzq"))
+                type.SetValue("", "zzqfile");
+            Registry.ClassesRoot.CreateSubKey("zzqfile\\DefaultIcon").Close();
+            try
+            {
+                SVN_Deal deal = repo.Deal();
+                deal.gSVNFileImprort(repo.Write("x.zzq", "x\n"), new Uri(repo.Url + "/zeta"), "x.zzq", "add");
+                Assert.True(deal.gSVNFileInfo(ref list, "zeta", ref images));
+                Assert.Contains(list.Items.Cast<ListViewItem>(), i => i.Text == "x.zzq");
+            }
+            finally
+            {
+                Registry.ClassesRoot.DeleteSubKeyTree(".zzq");
+                Registry.ClassesRoot.DeleteSubKeyTree("zzqfile");
+            }
         }
 
         [Fact]
@@ -84,18 +102,26 @@ namespace _02_BLL.Tests
             string target = Path.Combine(repo.Root, "down", "new");
             deal.gSVNFileExprort(repo.Url + "/bin/上传.txt", "上传.txt", target);
             Assert.Equal("uploaded\n", File.ReadAllText(Path.Combine(target, "上传.txt")));
+            File.Delete(Path.Combine(target, "上传.txt"));
+            deal.gSVNFileExprortVer2(repo.Url + "/bin/上传.txt", "上传.txt", target);
+            Assert.Equal("uploaded\n", File.ReadAllText(Path.Combine(target, "上传.txt")));
 
             // An executable file is run by the opener; a marker file shows that it ran.
             string marker = Path.Combine(repo.Root, "opened");
             string script = repo.Write("open.sh", "#!/bin/sh\ntouch '" + marker + "'\n");
             SvnServerFixture.Run("chmod", "+x", script);
             deal.gSVNFileImprort(script, new Uri(repo.Url + "/bin"), "open.sh", "script");
+            string other = Path.Combine(Path.GetTempPath(), "temp", "other-" + Guid.NewGuid().ToString("N"));
+            Directory.CreateDirectory(Path.GetDirectoryName(other));
+            File.WriteAllText(other, "not ours");
             deal.gSVNFileOpen(repo.Url + "/bin/open.sh", "open.sh");
             Assert.True(File.Exists(Path.Combine(Path.GetTempPath(), "temp", "open.sh")));
+            Assert.True(File.Exists(other));
             for (int i = 0; i < 50 && !File.Exists(marker); i++)
                 System.Threading.Thread.Sleep(100);
             Assert.True(File.Exists(marker));
-            Directory.Delete(Path.Combine(Path.GetTempPath(), "temp"), true);
+            File.Delete(other);
+            File.Delete(Path.Combine(Path.GetTempPath(), "temp", "open.sh"));
         }
 
         [Fact]
@@ -111,7 +137,7 @@ namespace _02_BLL.Tests
         public void RevertUndoesLocalChangeOrGoesBackToRevision()
         {
             string wc = Path.Combine(repo.Root, "wc");
-            SvnServerFixture.Run("svn", "checkout", "-q", repo.Url + "/docs/sub", wc);
+            SvnServerFixture.Run("svn", "checkout", "-q", "--username", "alice", "--password", "secret", repo.Url + "/docs/sub", wc);
             string file = Path.Combine(wc, "a.txt");
             File.WriteAllText(file, "local edit\n");
             repo.Deal().gSVNRevertFile(new List<string> { file });

@@ -50,14 +50,21 @@ namespace _02_BLL
             }
 
             connetionString.Open();
-            DataTable dt1 = connetionString.GetOleDbSchemaTable(OleDbSchemaGuid.Tables, null); //获取指定的表名
-            string tablename = dt1.Rows[Index]["Table_Name"].ToString();
-            string sqlComm = "select * from [" + tablename + "]";
             DataSet ds = new DataSet();
-            OleDbCommand cmd = new OleDbCommand(sqlComm, connetionString);
-            OleDbDataAdapter oada = new OleDbDataAdapter(sqlComm, connetionString);
-            oada.Fill(ds, tablename);
-            connetionString.Close();
+            string tablename;
+            try
+            {
+                DataTable dt1 = connetionString.GetOleDbSchemaTable(OleDbSchemaGuid.Tables, null); //获取指定的表名
+                tablename = dt1.Rows[Index]["Table_Name"].ToString();
+                string sqlComm = "select * from [" + tablename + "]";
+                OleDbCommand cmd = new OleDbCommand(sqlComm, connetionString);
+                OleDbDataAdapter oada = new OleDbDataAdapter(sqlComm, connetionString);
+                oada.Fill(ds, tablename);
+            }
+            finally
+            {
+                connetionString.Close();
+            }
             CaseTableTemp = ds.Tables[tablename];
             return CaseTableTemp;
         }
@@ -76,10 +83,12 @@ namespace _02_BLL
             string filepath = epath;
             if (string.IsNullOrEmpty(filepath.Trim()))
             {
+                excel.Quit();
                 return false;
             }
             if (dataGridView.Rows.Count == 0)
             {
+                excel.Quit();
                 return false;
             }
             Excel.Workbook excelWorkBook = excel.Application.Workbooks.Add(true);
@@ -95,11 +104,11 @@ namespace _02_BLL
                 {
                     if (dataGridView[j, i].ValueType == typeof(string))
                     {
-                        excel.Cells[i + 2, j + 1] = "'" + dataGridView[j, i].Value.ToString();
+                        excel.Cells[i + 2, j + 1] = "'" + Convert.ToString(dataGridView[j, i].Value);
                     }
                     else
                     {
-                        excel.Cells[i + 2, j + 1] = dataGridView[j, i].Value.ToString();
+                        excel.Cells[i + 2, j + 1] = Convert.ToString(dataGridView[j, i].Value);
                     }
                 }
             }
@@ -127,6 +136,7 @@ namespace _02_BLL
         public bool SaveCVStoExcel(string SelectedPath, DataGridView dataGridView, List<string> ModelCurcuitNameLst, List<string> ModelCurcuitCostLst, List<string> CBBNameLst,
             List<string> CBBDutyLst, List<string> PropritNameLst, List<string> PropritDutyLst)
         {
+            StreamWriter sw = null;
             try
             {
             string savePath = SelectedPath; //路径选择对话框路径设定
@@ -142,8 +152,8 @@ namespace _02_BLL
             {
                 t.CopyTo(digtpath, true);
             }
-            FileStream fs = new FileStream(digtpath, FileMode.Create, FileAccess.Write); //文件流对象，文件不存在则创建文件
-            StreamWriter sw = new StreamWriter(fs, Encoding.Default); //写入流对象 
+            FileStream fs = new FileStream(digtpath, FileMode.Append, FileAccess.Write); //文件流对象，接在模板内容之后写入，文件不存在则创建文件
+            sw = new StreamWriter(fs, Encoding.Default); //写入流对象 
             
             string data = "";//写入流的一行数据
             int rowNum = dataGridView.Rows.Count;
@@ -169,9 +179,9 @@ namespace _02_BLL
                     }
                         
                     if (j == columnNum - 1)//如果是网格当前行的最后一列，将数据直接写入文件
-                        data += Convert.ToString(dataGridView.Rows[i].Cells[j].Value);
+                        data += CsvField(Convert.ToString(dataGridView.Rows[i].Cells[j].Value));
                     else//如果不是网格当前行的最后一列，将数据及一个逗号一起写入文件
-                        data = data + Convert.ToString(dataGridView.Rows[i].Cells[j].Value) + ",";
+                        data = data + CsvField(Convert.ToString(dataGridView.Rows[i].Cells[j].Value)) + ",";
                 }
                 sw.WriteLine(data); //将一行数据写入文件
             }
@@ -181,14 +191,14 @@ namespace _02_BLL
 
             for (int i = 0; i <= ModelCurcuitNameLst.Count - 1; i++)         
             {
-               data = ModelCurcuitNameLst[i] + ",'" + ModelCurcuitCostLst[i];
+               data = CsvField(ModelCurcuitNameLst[i]) + ",'" + ModelCurcuitCostLst[i];
                sw.WriteLine(data); //将一行数据写入文件
             }
             data = "引用CBB名称,CBB占比";
             sw.WriteLine(data);
             for (int i = 0; i <= CBBNameLst.Count - 1; i++)
             {
-                data = CBBNameLst[i] + ",'" + CBBDutyLst[i];
+                data = CsvField(CBBNameLst[i]) + ",'" + CBBDutyLst[i];
                 sw.WriteLine(data); //将一行数据写入文件
             }
 
@@ -197,7 +207,7 @@ namespace _02_BLL
 
             for (int i = 0; i <= PropritNameLst.Count - 1; i++)
             {
-                data = PropritNameLst[i] + ",'" + PropritDutyLst[i];
+                data = CsvField(PropritNameLst[i]) + ",'" + PropritDutyLst[i];
                 sw.WriteLine(data); //将一行数据写入文件
             }
             sw.Close(); //关闭文件流
@@ -218,9 +228,20 @@ namespace _02_BLL
             }
             catch
             {
+                sw?.Close();
                 return false;
             }
 
+        }
+
+        /// <summary>
+        /// CSV字段：含逗号、引号或换行时加引号，引号双写
+        /// </summary>
+        private static string CsvField(string value)
+        {
+            if (value == null || value.IndexOfAny(new[] { ',', '"', '\r', '\n' }) < 0)
+                return value;
+            return "\"" + value.Replace("\"", "\"\"") + "\"";
         }
      
         /// <summary>
@@ -229,7 +250,7 @@ namespace _02_BLL
         /// <param name="FilePath">csv文件路径</param>
         public static string CSVSaveasXLS(string FilePath)
         {
-            QuertExcel();
+            int[] userExcel = System.Diagnostics.Process.GetProcessesByName("EXCEL").Select(p => p.Id).ToArray();//使用者已开启的EXCEL
             string FilePath2 = "";
             Excel.Application excelApplication = null;
             Excel.Workbooks workbooks = null;
@@ -251,13 +272,13 @@ namespace _02_BLL
                 excelApplication.DisplayAlerts = false;
                 FilePath2 = FilePath.Replace(".csv", ".xls");
 
-                workbook.SaveAs(FilePath2, Excel.XlFileFormat.xlAddIn, Type.Missing, Type.Missing, Type.Missing, Type.Missing,
+                workbook.SaveAs(FilePath2, Excel.XlFileFormat.xlExcel8, Type.Missing, Type.Missing, Type.Missing, Type.Missing,
                     Excel.XlSaveAsAccessMode.xlNoChange, Type.Missing, Type.Missing, Type.Missing, Type.Missing, Type.Missing);
                 workbook.Close(Type.Missing, Type.Missing, Type.Missing);
                
             
             
-            QuertExcel();
+            QuertExcel(userExcel);
             GC.Collect(GC.GetGeneration(worksheet));
             GC.Collect(GC.GetGeneration(workbook));
             GC.Collect(GC.GetGeneration(excelApplication));
@@ -266,6 +287,7 @@ namespace _02_BLL
             }
             catch (Exception ex)
             {
+                QuertExcel(userExcel);
                 throw new Exception(ex.Message);
             }
             finally
@@ -275,12 +297,16 @@ namespace _02_BLL
             }
             return (FilePath2);
         }
-        private static void QuertExcel()
+        /// <summary>
+        /// 结束本次转换启动的EXCEL，使用者已开启的保留
+        /// </summary>
+        private static void QuertExcel(int[] userExcel)
         {
             System.Diagnostics.Process[] excelProc = System.Diagnostics.Process.GetProcessesByName("EXCEL");
             foreach (System.Diagnostics.Process p in excelProc)
             {
-                p.Kill();
+                if (!userExcel.Contains(p.Id))
+                    p.Kill();
             }
         }
       

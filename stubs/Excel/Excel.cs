@@ -13,7 +13,6 @@ namespace Microsoft.Office.Interop.Excel
 {
     public enum XlFileFormat
     {
-        xlAddIn = 18,
         xlExcel8 = 56,
         xlOpenXMLWorkbook = 51
     }

@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Text;
+using System.Text.RegularExpressions;
 using _01_DAL;
 using Microsoft.VisualBasic;
 using PowerLogic;
@@ -177,9 +178,9 @@ namespace _02_BLL
                         if (!string.IsNullOrEmpty(strTitle))
                         {
                             strList.Add(strTitle);
-                            // Contains, not equality, so a name that is a prefix of another one,
-                            // such as "a" inside "ba", can match the wrong window first.
-                            if (strTitle.Contains(SCHName + " - PADS Logic") || strTitle.Contains(SCHName + "* - PADS Logic"))
+                            // The name must start the title or follow a '\', so "a.sch" does not
+                            // match the window of "ba.sch".
+                            if (Regex.IsMatch(strTitle, @"(^|\\)" + Regex.Escape(SCHName) + @"\*? - PADS Logic"))
                             {
                                 SCHnames = strTitle;
                                 break;
@@ -203,9 +204,9 @@ namespace _02_BLL
             PowerLogic.Document pcbDoc = pcbAppCurrent.ActiveDocument;
             PowerLogic.Sheet pcbSheet = pcbDoc.ActiveSheet;
 
-            // The designator number is the current part count plus one. For example, with 12 parts
-            // a resistor becomes "R13". If earlier parts were deleted or renumbered, this name can
-            // match a part that already exists.
+            // The designator number starts at the current part count plus one. For example, with
+            // 12 parts a resistor becomes "R13"; if that name is already in use, the number goes up
+            // until the name is free.
             int Nub = pcbDoc.Components.Count + 1;
             string CommponentNameE = sModel_SCHData.SCHComponentName;
             // The type checks run in this order and the first substring hit wins. A type
@@ -266,6 +267,13 @@ namespace _02_BLL
             {
                 refDes = "X" + Nub.ToString();
             }
+
+            //位号已被使用时编号顺延
+            HashSet<string> usedNames = new HashSet<string>();
+            for (int i = 1; i <= pcbDoc.Components.Count; i++)
+                usedNames.Add(pcbDoc.Components[i].Name.ToString());
+            while (usedNames.Contains(refDes))
+                refDes = refDes.Substring(0, 1) + (++Nub).ToString();
 
             PowerLogic.PlogUnit Punit = PowerLogic.PlogUnit.plogUnitCurrent;
             double X = 400;
@@ -512,8 +520,9 @@ namespace _02_BLL
 
 
                     // Walks the child windows in order and stops at the first visible, bordered
-                    // one whose title holds the schematic name followed by " - PADS Logic". The "*
-                    // - PADS Logic" form also matches a document with unsaved changes.
+                    // one whose title holds the schematic name, at its start or after a '\',
+                    // followed by " - PADS Logic". The "* - PADS Logic" form also matches a
+                    // document with unsaved changes.
                     while (child > 0)
                     {
                         int Mask = WS_VISIBLE | WS_BORDER;
@@ -528,7 +537,7 @@ namespace _02_BLL
                             if (!string.IsNullOrEmpty(strTitle))
                             {
                                 strList.Add(strTitle);
-                                if (strTitle.Contains(SCHnames + " - PADS Logic") || strTitle.Contains(SCHnames + "* - PADS Logic"))
+                                if (Regex.IsMatch(strTitle, @"(^|\\)" + Regex.Escape(SCHnames) + @"\*? - PADS Logic"))
                                 {
                                     SCHTitle = strTitle;
                                     break;

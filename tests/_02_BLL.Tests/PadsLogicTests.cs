@@ -70,6 +70,11 @@ namespace _02_BLL.Tests
             deal.sModel_SCHData.SCHComponentType = "其他";
             deal.AddComponent(ref refDes);
             Assert.Equal("X5", refDes);
+            // A designator already in use is passed over.
+            schematic.Document.Place("CAP0402", "C7");
+            deal.sModel_SCHData.SCHComponentType = "电容";
+            deal.AddComponent(ref refDes);
+            Assert.Equal("C8", refDes);
 
             Part placed = schematic.Document.Parts[3];
             Assert.Equal(new object[] { "R4", "RES0805", 400.0, 400.0 }, new object[] { placed.Name, placed.PartType, placed.X, placed.Y });

@@ -32,24 +32,16 @@ namespace _01_DAL
         /// </summary>
         public DataTable UpdataTable(SqlConnection DatabaseCnt, string TableName, DataSet ds, DataTable dt, string sort)
         {
-            dt = new DataTable(TableName);
-            using (SqlDataAdapter adapter = new SqlDataAdapter(SelectAll(TableName, sort), DatabaseCnt))
-            {
-                adapter.Fill(dt);
-            }
-            return dt;
+            return UpdataTable(DatabaseCnt, TableName, "", sort);
         }
 
         /// <summary>
-        /// 按条件读取表，条件中的值以参数传入，sort 不为空时按其排序
+        /// 按条件读取表（where 为空时整张表），条件中的值以参数传入，sort 不为空时按其排序
         /// </summary>
         public DataTable UpdataTable(SqlConnection DatabaseCnt, string TableName, string where, string sort, params SqlParameter[] values)
         {
             DataTable dt = new DataTable(TableName);
-            string sql = "select * from " + TableName + " where " + where;
-            if (!string.IsNullOrEmpty(sort))
-                sql += " order by " + sort;
-            using (SqlDataAdapter adapter = new SqlDataAdapter(sql, DatabaseCnt))
+            using (SqlDataAdapter adapter = new SqlDataAdapter(SelectAll(TableName, sort, where), DatabaseCnt))
             {
                 adapter.SelectCommand.Parameters.AddRange(values);
                 adapter.Fill(dt);
@@ -58,13 +50,16 @@ namespace _01_DAL
         }
 
         /// <summary>
-        /// 整表查询语句，sort 不为空时按其排序（ACCESS 同用）
+        /// 整表查询语句，where 不为空时按其筛选，sort 不为空时按其排序（ACCESS 同用）
         /// </summary>
-        internal static string SelectAll(string TableName, string sort)
+        internal static string SelectAll(string TableName, string sort, string where = "")
         {
+            string sql = "select * from " + TableName;
+            if (!string.IsNullOrEmpty(where))
+                sql += " where " + where;
             if (string.IsNullOrEmpty(sort))
-                return "select * from " + TableName;
-            return "select * from " + TableName + " order by " + sort;
+                return sql;
+            return sql + " order by " + sort;
         }
 
         /// <summary>

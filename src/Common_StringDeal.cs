@@ -73,8 +73,7 @@ namespace _02_BLL
         {
             for (int a = 0; a <= DtTemp.Count - 1; a++)
             {
-                string StrTemp2 = "";
-                StrTemp2 = DtTemp[a];
+                string StrTemp2 = DtTemp[a];
                 if (a == DtTemp.Count - 1)
                 {
                     StrTemp = StrTemp + StrTemp2;

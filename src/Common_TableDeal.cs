@@ -133,8 +133,7 @@ namespace _02_BLL
         public bool SerachTabel(DataTable dt, string SQL, ref DataRow rDR)
         {
 
-            DataTable NotesTable = new DataTable();
-            NotesTable = dt;
+            DataTable NotesTable = dt;
             // 另建视图筛选，调用方表的 DefaultView 不受影响
             NotesTable = new DataView(NotesTable, SQL, NotesTable.DefaultView.Sort, DataViewRowState.CurrentRows).ToTable();
             try

@@ -84,12 +84,9 @@ namespace _02_BLL
         public void SQLServe_Delete(System.Data.SqlClient.SqlConnection DatabaseNameCnt, string TableRow, string TableName, bool DisFlag)
         {
            
-            string sSQLCmd = "";
-            string Content3 = "";
-            sSQLCmd = "Delete  From  " + TableName;
-            Content3 = "";
+            string sSQLCmd = "Delete  From  " + TableName;
 
-            if (dModel_SQLDatabase.SQLServerDatabaseUpdate(sSQLCmd + Content3 + TableRow, DatabaseNameCnt))
+            if (dModel_SQLDatabase.SQLServerDatabaseUpdate(sSQLCmd + TableRow, DatabaseNameCnt))
             {
                 if (DisFlag == true)
                 {
@@ -109,12 +106,9 @@ namespace _02_BLL
         /// <param name="DisFlag">"是否提示"</param>
         public void SQLServe_Add(System.Data.SqlClient.SqlConnection DatabaseNameCnt, string Content, string TableName, bool DisFlag)
         {
-            string sSQLCmd = "";
-            string Content3 = "";
-            sSQLCmd = "insert into "+TableName +" (";
-            Content3 = "";
+            string sSQLCmd = "insert into "+TableName +" (";
 
-            if (dModel_SQLDatabase.SQLServerDatabaseUpdate(sSQLCmd + Content + Content3, DatabaseNameCnt))
+            if (dModel_SQLDatabase.SQLServerDatabaseUpdate(sSQLCmd + Content, DatabaseNameCnt))
             {
                 if (DisFlag == true)
                 {
@@ -129,8 +123,7 @@ namespace _02_BLL
         }
         public void SQLServe_Modify(System.Data.SqlClient.SqlConnection DatabaseNameCnt, string TableRow, string Content, string TableName, bool DisFlag)
         {
-            string sSQLCmd = "";
-            sSQLCmd = "update  " + TableName + " set ";
+            string sSQLCmd = "update  " + TableName + " set ";
 
             if (dModel_SQLDatabase.SQLServerDatabaseUpdate(sSQLCmd+ Content + TableRow, DatabaseNameCnt))
             {
@@ -214,12 +207,9 @@ namespace _02_BLL
         public void Access_Delete(System.Data.OleDb.OleDbConnection DatabaseNameCnt, string TableRow, string TableName, bool DisFlag)
         {
 
-            string sSQLCmd = "";
-            string Content3 = "";
-            sSQLCmd = "Delete  From  " + TableName;
-            Content3 = "";
+            string sSQLCmd = "Delete  From  " + TableName;
 
-            if (dModel_AccessDatabase.AccessDatabaseUpdate(sSQLCmd + Content3 + TableRow, DatabaseNameCnt))
+            if (dModel_AccessDatabase.AccessDatabaseUpdate(sSQLCmd + TableRow, DatabaseNameCnt))
             {
                 if (DisFlag == true)
                 {
@@ -240,12 +230,9 @@ namespace _02_BLL
         public void Access_Add(System.Data.OleDb.OleDbConnection DatabaseNameCnt, string Content, string TableName, bool DisFlag)
         {
 
-            string sSQLCmd = "";
-            string Content3 = "";
-            sSQLCmd = "insert into " + TableName + " (";
-            Content3 = "";
+            string sSQLCmd = "insert into " + TableName + " (";
 
-            if (dModel_AccessDatabase.AccessDatabaseUpdate(sSQLCmd + Content + Content3, DatabaseNameCnt))
+            if (dModel_AccessDatabase.AccessDatabaseUpdate(sSQLCmd + Content, DatabaseNameCnt))
             {
                
                 if (DisFlag == true)
@@ -267,8 +254,7 @@ namespace _02_BLL
         public void Access_Modify(System.Data.OleDb.OleDbConnection DatabaseNameCnt, string TableRow, string Content, string TableName, bool DisFlag)
         {
 
-            string sSQLCmd = "";
-            sSQLCmd = "update  " + TableName + " set ";
+            string sSQLCmd = "update  " + TableName + " set ";
 
             if (dModel_AccessDatabase.AccessDatabaseUpdate(sSQLCmd +Content + TableRow , DatabaseNameCnt))
             {
@@ -295,11 +281,8 @@ namespace _02_BLL
         public bool ContentCheck( string Item1Name, string Item2Name,string Item1,string Item2,  DataTable Dt)
         {
 
-            DataTable NotesTable = new DataTable();
-            NotesTable = Dt;
             string SQL = Item1Name + "='" + (Item1 ?? "").Replace("'", "''") + "' and " + Item2Name + "='" + (Item2 ?? "").Replace("'", "''") + "'";
-            DataTable NotesTable2 = new DataTable();
-            NotesTable2 = new DataView(NotesTable, SQL, "", DataViewRowState.CurrentRows).ToTable();
+            DataTable NotesTable2 = new DataView(Dt, SQL, "", DataViewRowState.CurrentRows).ToTable();
             try
             {
                 if (NotesTable2.Rows.Count < 1)

@@ -53,8 +53,7 @@ namespace _02_BLL
                 gModel_UserData.UserID = UserNameID;
                 gModel_UserData.UserPsw = PassWord;
 
-                DataTable dtable = new DataTable();
-                dtable = gModel_UserData.UserDataTableDetail;
+                DataTable dtable = gModel_UserData.UserDataTableDetail;
 
                 try
                 {

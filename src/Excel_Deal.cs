@@ -28,42 +28,41 @@ namespace _02_BLL
         {
             string FileType = System.IO.Path.GetExtension(ExcelPathTemp);
             DataTable CaseTableTemp = new DataTable();
-            OleDbConnection connetionString = null;
+            OleDbConnection connection = null;
             switch (FileType)
             {
                 case ".xls":
-                    connetionString = new OleDbConnection("Provider=Microsoft.Jet.OLEDB.4.0;Data Source=" + ExcelPathTemp + ";Extended Properties=\"Excel 8.0;HDR=YES;IMEX=0;\"");
+                    connection = new OleDbConnection("Provider=Microsoft.Jet.OLEDB.4.0;Data Source=" + ExcelPathTemp + ";Extended Properties=\"Excel 8.0;HDR=YES;IMEX=0;\"");
                     break;
 
                 case ".xlsx":
-                    connetionString = new OleDbConnection("Provider=Microsoft.ACE.OLEDB.12.0;Data Source=" + ExcelPathTemp + ";Extended Properties=\"Excel 12.0;HDR=YES;IMEX=0;\"");
+                    connection = new OleDbConnection("Provider=Microsoft.ACE.OLEDB.12.0;Data Source=" + ExcelPathTemp + ";Extended Properties=\"Excel 12.0;HDR=YES;IMEX=0;\"");
                     break;
 
                 default:
-                    connetionString = null;
+                    connection = null;
                     break;
             }
-            if (connetionString == null)
+            if (connection == null)
             {
 
                 return CaseTableTemp;
             }
 
-            connetionString.Open();
+            connection.Open();
             DataSet ds = new DataSet();
             string tablename;
             try
             {
-                DataTable dt1 = connetionString.GetOleDbSchemaTable(OleDbSchemaGuid.Tables, null); //获取指定的表名
+                DataTable dt1 = connection.GetOleDbSchemaTable(OleDbSchemaGuid.Tables, null); //获取指定的表名
                 tablename = dt1.Rows[Index]["Table_Name"].ToString();
                 string sqlComm = "select * from [" + tablename + "]";
-                OleDbCommand cmd = new OleDbCommand(sqlComm, connetionString);
-                OleDbDataAdapter oada = new OleDbDataAdapter(sqlComm, connetionString);
+                OleDbDataAdapter oada = new OleDbDataAdapter(sqlComm, connection);
                 oada.Fill(ds, tablename);
             }
             finally
             {
-                connetionString.Close();
+                connection.Close();
             }
             CaseTableTemp = ds.Tables[tablename];
             return CaseTableTemp;
@@ -77,9 +76,7 @@ namespace _02_BLL
         /// <returns></returns>
         public bool SavetoExcel(System.Windows.Forms.DataGridView dataGridView, string epath, int StartColums)
         {
-            Excel.Application excel;
-            excel = new Excel.Application();
-            string excelversion = (string)excel.Version;
+            Excel.Application excel = new Excel.Application();
             string filepath = epath;
             if (string.IsNullOrEmpty(filepath.Trim()))
             {

@@ -36,8 +36,6 @@ namespace Microsoft.Office.Interop.Excel
             Workbooks = new Workbooks(this);
         }
 
-        public string Version { get { return "16.0"; } }
-
         public bool Visible { get; set; }
 
         public bool DisplayAlerts { get; set; } = true;

@@ -83,7 +83,7 @@ namespace _02_BLL
                         nCount++;
                     }
                 }
-                catch (SvnException e)
+                catch (SvnException)
                 { 
                     return false;
                 }
@@ -92,13 +92,13 @@ namespace _02_BLL
             string[] names = files.OrderBy(n => n).ToArray();
             files = new List<string>(names);
 
-            TreeNode tNodee = TreeV.Nodes.Add(parentpath); tNodee.ImageIndex = 0;
+            TreeNode rootNode = TreeV.Nodes.Add(parentpath); rootNode.ImageIndex = 0;
 
             for (int i = 0; i <= files.Count - 1; i++)
             {
                 TreeNode Node = new TreeNode(files[i]);
                 Node.ImageIndex = 0;
-                tNodee.Nodes.Add(Node);
+                rootNode.Nodes.Add(Node);
             }
             TreeV.Nodes[0].Expand();
             TreeV.Select();
@@ -173,7 +173,7 @@ namespace _02_BLL
 
                 }
 
-                catch (SvnException e)
+                catch (SvnException)
                 { 
                     return false;
                 }
@@ -269,7 +269,7 @@ namespace _02_BLL
                     }
                 }
 
-                catch (SvnException e)
+                catch (SvnException)
                 {
                     return false;
                 }
@@ -454,7 +454,6 @@ namespace _02_BLL
         public void gSVNFileOpen(string FileFullPathName, string FileName)
         {
             SvnTarget FullFilename = SvnTarget.FromString(FileFullPathName);
-            SvnRevertArgs ra = new SvnRevertArgs();
             using (SvnClient client = new SvnClient())//建立客户端   
             {
                 gSVNLoad(client);
@@ -641,23 +640,23 @@ namespace _02_BLL
         {
             largeIcon = smallIcon = null;
             description = "";
-            var ext1 = Registry.ClassesRoot.OpenSubKey(ext);
+            var extKey = Registry.ClassesRoot.OpenSubKey(ext);
 
-            if (ext1 != null)
+            if (extKey != null)
             {
-                var fileType = ext1.GetValue(null) as string;
+                var fileType = extKey.GetValue(null) as string;
                 if (fileType == null)
                 {
                     GetDefaultIcon(out largeIcon, out smallIcon);
                 }
                 else
                 {
-                    var fileType1 = Registry.ClassesRoot.OpenSubKey(fileType);
-                    if (fileType1 != null)
+                    var fileTypeKey = Registry.ClassesRoot.OpenSubKey(fileType);
+                    if (fileTypeKey != null)
                     {
-                        description = fileType1.GetValue(null) as string;
-                        var _defaultIcon = fileType1.OpenSubKey("DefaultIcon");
-                        if (_defaultIcon != null && _defaultIcon.GetValue(null) is string iconString)
+                        description = fileTypeKey.GetValue(null) as string;
+                        var defaultIconKey = fileTypeKey.OpenSubKey("DefaultIcon");
+                        if (defaultIconKey != null && defaultIconKey.GetValue(null) is string iconString)
                         {
                             var iconStrings = iconString.Split(',');
                             int iconInt = 0;

@@ -21,8 +21,8 @@ namespace _02_BLL
         private const int GW_HWNDFIRST = 0; //窗口
         private const int GW_HWNDNEXT = 2; //下一个
         private const int GWL_STYLE = (-16); //窗体属性  
-        private const int WS_VISIBLE = 268435456;
-        private const int WS_BORDER = 8388608;
+        private const int WS_VISIBLE = 0x10000000;
+        private const int WS_BORDER = 0x00800000;
 
         //查找窗口
         [DllImport("user32.dll")]
@@ -128,9 +128,9 @@ namespace _02_BLL
                 pcbAppCurrent = pcbApp;
 
                 PowerLogic.Document pcbDoc = pcbApp.ActiveDocument;
-                string[] str = pcbDoc.FullName.ToString().Split('\\');
+                string[] str = pcbDoc.FullName.Split('\\');
                 sModel_SCHData.SCHName.Add(str[str.Length - 1]);
-                sModel_SCHData.SCHPath.Add(pcbDoc.FullName.ToString());
+                sModel_SCHData.SCHPath.Add(pcbDoc.FullName);
 
                 // Keeps the last segment after splitting on '\'. For example "D:\prj\board.sch"
                 // gives "board.sch".
@@ -153,8 +153,7 @@ namespace _02_BLL
         /// </summary>
         public string GetPowerLogicHandle(string SCHName, int HandleID)
         {
-            string SCHnames = "";
-            List<string> strList = new List<string>();
+            string SCHTitle = "";
             try
             {
 
@@ -165,8 +164,8 @@ namespace _02_BLL
                     // A window counts only when both WS_VISIBLE and WS_BORDER are set, so hidden
                     // or borderless windows are skipped.
                     int Mask = WS_VISIBLE | WS_BORDER;
-                    int Exist = GetWindowLongA(child, GWL_STYLE);
-                    bool IsValid = ((Exist & Mask) == Mask);
+                    int style = GetWindowLongA(child, GWL_STYLE);
+                    bool IsValid = ((style & Mask) == Mask);
                     if (IsValid)
                     {
                         int ctlLength = GetWindowTextLength(new IntPtr(child));
@@ -177,12 +176,11 @@ namespace _02_BLL
                         string strTitle = title.ToString();
                         if (!string.IsNullOrEmpty(strTitle))
                         {
-                            strList.Add(strTitle);
-                            // The name must start the title or follow a '\', so "a.sch" does not
+                                                        // The name must start the title or follow a '\', so "a.sch" does not
                             // match the window of "ba.sch".
                             if (Regex.IsMatch(strTitle, @"(^|\\)" + Regex.Escape(SCHName) + @"\*? - PADS Logic"))
                             {
-                                SCHnames = strTitle;
+                                SCHTitle = strTitle;
                                 break;
                             }
                         }
@@ -195,7 +193,7 @@ namespace _02_BLL
                 throw;
             }
 
-            return SCHnames;
+            return SCHTitle;
         }
 
         //原理图中放置元件(内部设置放置坐标均为400,400,这样不会看不到)
@@ -208,7 +206,6 @@ namespace _02_BLL
             // 12 parts a resistor becomes "R13"; if that name is already in use, the number goes up
             // until the name is free.
             int Nub = pcbDoc.Components.Count + 1;
-            string CommponentNameE = sModel_SCHData.SCHComponentName;
             // The type checks run in this order and the first substring hit wins. A type
             // containing both "IC" and "接" gets a U prefix. Anything unmatched gets X.
             if (sModel_SCHData.SCHComponentType.Contains("电阻"))
@@ -284,7 +281,7 @@ namespace _02_BLL
 
             // Places the part at 400,400 in the current unit, so it lands in view. refDes is
             // passed back by ref so the caller learns the name that was used.
-            pcbSheet.AddComponent(CommponentNameE, refDes, X, Y, StartX, StartY, Punit);
+            pcbSheet.AddComponent(sModel_SCHData.SCHComponentName, refDes, X, Y, StartX, StartY, Punit);
         }
 
         //选中原理图的元件
@@ -296,8 +293,6 @@ namespace _02_BLL
             double X = 400;
             double Y = 400;
 
-            double StartX = 0;
-            double StartY = 0;
             PowerLogic.View view = pcbDoc.ActiveView;
             PlogUnit Punit = PowerLogic.PlogUnit.plogUnitCurrent;
 
@@ -320,8 +315,6 @@ namespace _02_BLL
             double X = 400;
             double Y = 400;
 
-            double StartX = 0;
-            double StartY = 0;
             PowerLogic.View view = pcbDoc.ActiveView;
             PlogUnit Punit = PowerLogic.PlogUnit.plogUnitCurrent;
             view.SetExtents(X, Y, X, Y, Punit);
@@ -415,14 +408,13 @@ namespace _02_BLL
                 // Components are indexed from 1 through Count inclusive.
                 for (int i = 1; i <= ComponentNub; i++)
                 {
-                    string tp = PCAdocument.Components[i].Name.ToString();
+                    string refDes = PCAdocument.Components[i].Name.ToString();
                     //过滤掉MARK点 莫单孔，三角孔,测试点
-                    if(tp!="TP60" && tp!= "MARK" && tp != "M3_138_240" && tp != "M3_138_NP" && tp != "M4_178_280" && tp != "M3_178_NP" && tp != "M5_218_340" && tp != "M5_218_NP" && tp != "TP")
+                    if(refDes!="TP60" && refDes!= "MARK" && refDes != "M3_138_240" && refDes != "M3_138_NP" && refDes != "M4_178_280" && refDes != "M3_178_NP" && refDes != "M5_218_340" && refDes != "M5_218_NP" && refDes != "TP")
                     {
                         DataRow newRow = ComponentTable.NewRow();
-                        string Name = tp; //位号
                         PowerLogic.Attributes Attributes = PCAdocument.Components[i].Attributes;
-                        newRow["位号"] = Name;
+                        newRow["位号"] = refDes;
                         //获取器件编号
                         try
                         {
@@ -511,7 +503,6 @@ namespace _02_BLL
 
             if (SCHnames != "" && SCHnames != " " && SCHnames != null)
             {
-                List<string> strList = new List<string>();
                 try
                 {
 
@@ -526,8 +517,8 @@ namespace _02_BLL
                     while (child > 0)
                     {
                         int Mask = WS_VISIBLE | WS_BORDER;
-                        int Exist = GetWindowLongA(child, GWL_STYLE);
-                        bool IsValid = ((Exist & Mask) == Mask);
+                        int style = GetWindowLongA(child, GWL_STYLE);
+                        bool IsValid = ((style & Mask) == Mask);
                         if (IsValid)
                         {
                             int ctlLength = GetWindowTextLength(new IntPtr(child));
@@ -536,8 +527,7 @@ namespace _02_BLL
                             string strTitle = title.ToString();
                             if (!string.IsNullOrEmpty(strTitle))
                             {
-                                strList.Add(strTitle);
-                                if (Regex.IsMatch(strTitle, @"(^|\\)" + Regex.Escape(SCHnames) + @"\*? - PADS Logic"))
+                                                                if (Regex.IsMatch(strTitle, @"(^|\\)" + Regex.Escape(SCHnames) + @"\*? - PADS Logic"))
                                 {
                                     SCHTitle = strTitle;
                                     break;
@@ -556,23 +546,23 @@ namespace _02_BLL
 
 
             //声明一个IntPtr类型的变量，用来接收"主窗口"的句柄。
-            IntPtr di = new IntPtr();
+            IntPtr mainWindow = new IntPtr();
             //利用找窗体的函数来查找主窗体的句柄。第一个参数是类名参数，第二个是窗体标题。
             //类名是窗体类拥有的一个可以标识自己的字符串属性。但我们这里只需要用到窗体的标题就可以。
 
             if (SCHTitle != "")
-                di = FindWindow(null, SCHTitle);
+                mainWindow = FindWindow(null, SCHTitle);
 
 
 
             //找到原理图窗口时为"真"，否则为"假"
-            if (di != System.IntPtr.Zero)
+            if (mainWindow != System.IntPtr.Zero)
             {
                 //把主窗口推到前台。
 
 
 
-                SetForegroundWindow(di);
+                SetForegroundWindow(mainWindow);
                 // Gives the window 100 ms to take focus before typing. Without the wait the keys
                 // can land in the previous foreground window.
                 System.Threading.Thread.Sleep(100);//等100ms运行，因为pcbdoc有时候没激活会出错
@@ -584,10 +574,10 @@ namespace _02_BLL
                 SendKeys.SendWait(str);
 
 
-                // Virtual key 13 is Enter; flag 0 presses the key and flag 2 releases it. Both
+                // Flag 0 presses Enter and flag 2 releases it. Both
                 // calls are needed, or the key stays held down.
-                keybd_event((byte)13, 0, 0, 0);
-                keybd_event((byte)13, 0, 2, 0);
+                keybd_event((byte)Keys.Enter, 0, 0, 0);
+                keybd_event((byte)Keys.Enter, 0, 2, 0);
             }
         }
 

@@ -176,7 +176,7 @@ namespace _02_BLL
                         string strTitle = title.ToString();
                         if (!string.IsNullOrEmpty(strTitle))
                         {
-                                                        // The name must start the title or follow a '\', so "a.sch" does not
+                            // The name must start the title or follow a '\', so "a.sch" does not
                             // match the window of "ba.sch".
                             if (Regex.IsMatch(strTitle, @"(^|\\)" + Regex.Escape(SCHName) + @"\*? - PADS Logic"))
                             {
@@ -527,7 +527,7 @@ namespace _02_BLL
                             string strTitle = title.ToString();
                             if (!string.IsNullOrEmpty(strTitle))
                             {
-                                                                if (Regex.IsMatch(strTitle, @"(^|\\)" + Regex.Escape(SCHnames) + @"\*? - PADS Logic"))
+                                if (Regex.IsMatch(strTitle, @"(^|\\)" + Regex.Escape(SCHnames) + @"\*? - PADS Logic"))
                                 {
                                     SCHTitle = strTitle;
                                     break;

@@ -149,7 +149,7 @@ namespace _02_BLL
             {
                 t.CopyTo(digtpath, true);
             }
-            FileStream fs = new FileStream(digtpath, FileMode.Append, FileAccess.Write); //文件流对象，接在模板内容之后写入，文件不存在则创建文件
+            FileStream fs = new FileStream(digtpath, t.Exists ? FileMode.Append : FileMode.Create, FileAccess.Write); //文件流对象，有模板则接在模板内容之后写入，否则新建文件
             sw = new StreamWriter(fs, Encoding.Default); //写入流对象 
             
             string data = "";//写入流的一行数据

@@ -73,6 +73,9 @@ namespace _02_BLL.Tests
                 {
                     Excel_Deal excel = new Excel_Deal();
                     DataGridView grid = Grid();
+                    // A failed export (a cost list shorter than its names) leaves its lines behind; the next report holds none of them.
+                    Assert.False(excel.SaveCVStoExcel(folder.Path, Grid(), new List<string> { "电源", "运放" }, new List<string> { "3.5" },
+                        new List<string>(), new List<string>(), new List<string>(), new List<string>()));
                     grid[2, 0].Value = "电阻 10k,\"1%\"";
                     Assert.True(excel.SaveCVStoExcel(folder.Path, grid, new List<string> { "电源" }, new List<string> { "3.5" },
                         new List<string> { "CBB1" }, new List<string> { "40%" }, new List<string> { "A" }, new List<string> { "75" }));
@@ -86,6 +89,7 @@ namespace _02_BLL.Tests
                 string[] lines = File.ReadAllLines(csv);
                 Assert.Equal("序号,编码,名称", lines[0]);
                 Assert.Equal("1,'0012,\"电阻 10k,\"\"1%\"\"\"", lines[1]);
+                Assert.Equal(9, lines.Length);
 
                 List<string[]> cells = Cells(Path.ChangeExtension(csv, ".xls"));
                 Assert.Equal(new[] { "1|Number", "0012", "电阻 10k,\"1%\"" }, cells[1]);
